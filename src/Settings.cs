@@ -98,7 +98,7 @@ namespace NotificationPortal
 
         public static string GetSettingFilePath()
         {
-            var index = Application.UserAppDataPath.LastIndexOf('\\');
+            var index = Application.UserAppDataPath.LastIndexOf(Path.DirectorySeparatorChar);
             return Path.Combine(Application.UserAppDataPath.Substring(0, index), SETTING_FILE_NAME);
         }
 
