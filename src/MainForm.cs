@@ -1,12 +1,7 @@
 using System.Diagnostics;
-using System.IO;
 
 namespace NotificationPortal
 {
-    /// <summary>
-    /// The tray icon and its portal menu. The form itself is the settings window and shows only
-    /// from 設定.
-    /// </summary>
     public class MainForm : Form
     {
         internal readonly NotifyIcon notifyIcon = new() { Icon = SystemIcons.Application, Text = "NotificationPortal" };
@@ -35,8 +30,6 @@ namespace NotificationPortal
             return column;
         }
 
-        #region ポータルメニュー
-
         void BuildMenu()
         {
             var items = notifyIcon.ContextMenuStrip.Items;
@@ -62,9 +55,7 @@ namespace NotificationPortal
             });
         }
 
-        /// <summary>
-        /// The SortKeyItem member names are FileSystemInfo's property names.
-        /// </summary>
+        // SortKeyItem's member names are FileSystemInfo's property names.
         static IEnumerable<FileSystemInfo> GetEntries(MenuItem menuItem)
         {
             var entries = new DirectoryInfo(menuItem.Path).GetFileSystemInfos();
@@ -78,10 +69,7 @@ namespace NotificationPortal
             };
         }
 
-        /// <summary>
-        /// Mono's Process.Start does not reach xdg-open for a document, so Unix hands it over
-        /// directly.
-        /// </summary>
+        // Mono's Process.Start does not reach xdg-open for a document.
         static void Open(string path)
         {
             if (Environment.OSVersion.Platform == PlatformID.Unix)
@@ -94,10 +82,6 @@ namespace NotificationPortal
             }
         }
 
-        #endregion ポータルメニュー
-
-        #region 設定ウィンドウ
-
         void ShowSettings()
         {
             grid.Rows.Clear();
@@ -109,10 +93,7 @@ namespace NotificationPortal
             Activate();
         }
 
-        /// <summary>
-        /// Closing by the user only hides the window after saving. Any other close, such as
-        /// Application.Exit from 終了, goes through.
-        /// </summary>
+        // The user's close saves and hides. Any other, such as Application.Exit from 終了, goes through.
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
@@ -131,7 +112,5 @@ namespace NotificationPortal
             Settings.Save();
             Hide();
         }
-
-        #endregion 設定ウィンドウ
     }
 }
