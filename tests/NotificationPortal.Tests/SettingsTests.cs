@@ -31,7 +31,7 @@ namespace NotificationPortal.Tests
         static Task HoldForAMoment(string path)
         {
             var held = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
-            return Task.Run(() => { Thread.Sleep(100); held.Dispose(); });
+            return Task.Run(() => { Thread.Sleep(300); held.Dispose(); });
         }
 
         [Fact]
