@@ -19,7 +19,12 @@ namespace NotificationPortal
             Controls.Add(grid);
 
             notifyIcon.ContextMenuStrip = new ContextMenuStrip();
-            notifyIcon.ContextMenuStrip.Opening += (sender, e) => BuildMenu();
+            notifyIcon.ContextMenuStrip.Opening += (sender, e) =>
+            {
+                BuildMenu();
+                // Windows cancels the opening of a menu that was empty before it.
+                e.Cancel = false;
+            };
             notifyIcon.Visible = true;
         }
 
